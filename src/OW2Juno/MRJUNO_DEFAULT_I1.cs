@@ -2,7 +2,6 @@ using GameNetcodeStuff;
 using System;
 using UnityEngine;
 using ModelReplacement;
-using UnityEngine.Rendering;
 using BepInEx;
 using Dissonance;
 

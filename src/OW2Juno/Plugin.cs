@@ -2,7 +2,6 @@ using BepInEx;
 using BepInEx.Configuration;
 using BepInEx.Logging;
 using Dissonance;
-using Dissonance.Audio.Capture;
 using HarmonyLib;
 using ModelReplacement;
 using System.Runtime.CompilerServices;
