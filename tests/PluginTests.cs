@@ -138,4 +138,24 @@ public class PluginTests
         Engine.RunFrame();
         Assert.True(body.replacementDeadBody.transform.Find("DeathSound").gameObject.activeSelf);
     }
+
+    [Fact]
+    public void TheConfiguredSuitsGetTheModelAndTheDefaultTheRest()
+    {
+        string path = Path.Combine("BepInEx", "config", "com.DorbeVia.JunoClassic.cfg");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        try
+        {
+            File.WriteAllText(path, "[Suits to Replace Settings]\nSuits to enable Model for = Green suit, Pajama suit\n");
+            Load();
+            PlayerControllerB[] players = Round();
+            Assert.NotNull(ModelReplacementAPI.PutOnSuit(players[0], "Green suit"));
+            Assert.NotNull(ModelReplacementAPI.PutOnSuit(players[1], "Pajama suit"));
+            Assert.Null(ModelReplacementAPI.PutOnSuit(Round()[0], "Hazard suit"));
+            File.AppendAllText(path, "Enable Model as default = true\n");
+            Load();
+            Assert.NotNull(ModelReplacementAPI.PutOnSuit(Round()[0], "Hazard suit"));
+        }
+        finally { File.Delete(path); }
+    }
 }

@@ -71,7 +71,10 @@ namespace OW2Juno
 
             // Tells the API to replace the model of whichever player has a suit named "SuitName" with the body replacement model you created.
             // Replace "SuitName" with the name of the suit you want to replace (case insensitive).
-            ModelReplacementAPI.RegisterSuitModelReplacement("JunoClassic", typeof(MRJUNO_DEFAULT_I1));
+            foreach (string suitName in suitNamesToEnableModel.Value.Split(','))
+                ModelReplacementAPI.RegisterSuitModelReplacement(suitName.Trim(), typeof(MRJUNO_DEFAULT_I1));
+            if (enableModelForAllSuits.Value) ModelReplacementAPI.RegisterModelReplacementOverride(typeof(MRJUNO_DEFAULT_I1));
+            if (enableModelAsDefault.Value) ModelReplacementAPI.RegisterModelReplacementDefault(typeof(MRJUNO_DEFAULT_I1));
 
             // Uses the same ID as the plugin attribute, keeping patches traceable to this plugin.
             var harmony = new Harmony("com.DorbeVia.JunoClassic");
