@@ -90,7 +90,7 @@ public class PluginTests
     }
 
     [Fact]
-    public void TheJawOpensWithTheVoiceAndClosesWhenSilentOrDead()
+    public void TheJawOpensWithTheVoiceOnceFoundAndClosesWhenSilentOrDead()
     {
         Load();
         PlayerControllerB[] players = Round();
@@ -100,14 +100,19 @@ public class PluginTests
             Engine.RunFrame();
             return jaws.Select(jaw => jaw.localEulerAngles.x).ToArray();
         }
-        foreach (VoicePlayerState voice in StartOfRound.Instance.voiceChatModule.Players)
+        DissonanceComms comms = StartOfRound.Instance.voiceChatModule;
+        foreach (VoicePlayerState voice in comms.Players)
         {
             voice.IsSpeaking = true;
             voice.Amplitude = 0.05f;
         }
+        VoicePlayerState late = comms.Players[1];
+        comms.Players.Remove(late);
+        Frame();
+        comms.Players.Add(late);
         Frame();
         Assert.All(Frame(), x => Assert.Equal(7.5f, x, 3));
-        StartOfRound.Instance.voiceChatModule.Players[0].IsSpeaking = false;
+        comms.Players[0].IsSpeaking = false;
         players[1].isPlayerDead = true;
         Assert.All(Frame(), x => Assert.Equal(0f, x));
     }
