@@ -145,7 +145,7 @@ public class PluginTests
     }
 
     [Fact]
-    public void TheConfiguredSuitsGetTheModelAndTheDefaultTheRest()
+    public void TheConfiguredSuitsGetTheModelAndAllSuitsOrTheDefaultTheRest()
     {
         string path = Path.Combine("BepInEx", "config", "com.DorbeVia.JunoClassic.cfg");
         Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -157,7 +157,11 @@ public class PluginTests
             Assert.NotNull(ModelReplacementAPI.PutOnSuit(players[0], "Green suit"));
             Assert.NotNull(ModelReplacementAPI.PutOnSuit(players[1], "Pajama suit"));
             Assert.Null(ModelReplacementAPI.PutOnSuit(Round()[0], "Hazard suit"));
-            File.AppendAllText(path, "Enable Model as default = true\n");
+            File.AppendAllText(path, "Enable Model for all Suits = true\n");
+            Load();
+            Assert.NotNull(ModelReplacementAPI.PutOnSuit(Round()[0], "Hazard suit"));
+            ModelReplacementAPI.RegisterModelReplacementOverride(null);
+            File.WriteAllText(path, "[Suits to Replace Settings]\nEnable Model as default = true\n");
             Load();
             Assert.NotNull(ModelReplacementAPI.PutOnSuit(Round()[0], "Hazard suit"));
         }

@@ -69,8 +69,8 @@ namespace OW2Juno
             // from the bundle.
             Assets.PopulateAssets();
 
-            // Tells the API to replace the model of whichever player has a suit named "SuitName" with the body replacement model you created.
-            // Replace "SuitName" with the name of the suit you want to replace (case insensitive).
+            // Tells the API to replace the model of whichever player has a suit named in "Suits to enable Model for" with the body replacement model you created.
+            // The names are matched case insensitively.
             foreach (string suitName in suitNamesToEnableModel.Value.Split(','))
                 ModelReplacementAPI.RegisterSuitModelReplacement(suitName.Trim(), typeof(MRJUNO_DEFAULT_I1));
             if (enableModelForAllSuits.Value) ModelReplacementAPI.RegisterModelReplacementOverride(typeof(MRJUNO_DEFAULT_I1));
