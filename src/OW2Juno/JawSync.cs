@@ -32,7 +32,7 @@ namespace OW2Juno
         // Update is called once per frame
         void Update()
         {
-            if ((!(StartOfRound.Instance == null) && !(StartOfRound.Instance.voiceChatModule == null)) && player != null)
+            if (StartOfRound.Instance != null && StartOfRound.Instance.voiceChatModule != null && player != null)
             {
                 // Keeps retrying until a voice state is found, since voice objects may not exist
                 // yet when the model spawns.
@@ -57,7 +57,7 @@ namespace OW2Juno
 
         public void init()
         {
-            if ((!(StartOfRound.Instance == null) && !(StartOfRound.Instance.voiceChatModule == null)) && player != null)
+            if (StartOfRound.Instance != null && StartOfRound.Instance.voiceChatModule != null && player != null)
             {
                 // Refreshes the players' voice playback objects before voicePlayerState is read.
                 StartOfRound.Instance.RefreshPlayerVoicePlaybackObjects();
