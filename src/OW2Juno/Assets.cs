@@ -97,7 +97,7 @@ namespace OW2Juno
         {
             UnityEngine.Object obj = MainAssetBundle.LoadAsset(name);
 
-            return obj is AudioClip ? (AudioClip)(object)obj : null;
+            return obj is AudioClip ? (AudioClip)obj : null;
         }
 
 
