@@ -80,7 +80,7 @@ namespace OW2Juno
             var harmony = new Harmony("com.DorbeVia.JunoClassic");
             harmony.PatchAll();
 
-            Logger.LogInfo($"Plugin {"com.DorbeVia.JunoClassic"} is loaded!");
+            Logger.LogInfo("Plugin com.DorbeVia.JunoClassic is loaded!");
         }
     }
 }
