@@ -23,8 +23,7 @@ namespace OW2Juno
                 System.Random rnd = new System.Random();
                 int number = rnd.Next(audioClipList.Count);
                 System.Console.WriteLine(String.Format("Get audio N {0} > {1}", audioClipList.Count, number));
-                AudioClip clip = audioClipList[number];
-                return clip;
+                return audioClipList[number];
             }
 
             public void AddAudio(string name)
